@@ -1,0 +1,69 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Export : MonoBehaviour {
+
+    public GameManager gm;
+    public RenderTexture RenderText;
+    public Camera RenderCamera;
+    public RawImage rawImage;
+    public InputField txtField;
+    private string json = string.Empty;
+    public bool isInEditor = true;
+
+    void Start () {
+
+    }
+
+    public void OpenJsonPanel(bool yn)
+    {
+    }
+
+    /// <summary>
+    /// Upload starts only for non-empty json; json begins empty and nothing shown here sets it.
+    /// </summary>
+    public void SaveToCloud()
+    {
+        Debug.Log("Export String Lenght: " + json.Length);
+        if (json.Length > 0) StartCoroutine(Upload(json));
+    }
+
+    /// <summary>
+    /// Reads the render texture back through RenderTexture.active and returns it as JPEG Base64;
+    /// active is reset to null afterwards so later rendering is not redirected.
+    /// </summary>
+    private string RenderToText(RenderTexture ren)
+    {
+        Texture2D tex = new Texture2D(ren.width, ren.height);
+        RenderTexture.active = ren;
+        tex.ReadPixels(new Rect(0, 0, ren.width, ren.height), 0, 0);
+        tex.Apply();
+        RenderTexture.active = null;
+        return Convert.ToBase64String(tex.EncodeToJPG());
+    }
+
+    private IEnumerator Upload(string json)
+    {
+        yield return UploadPNG(json);
+    }
+
+    /// <summary>
+    /// Posts json as the form field "jsonData"; a failure is only logged, and the UIManager lookup
+    /// is not used.
+    /// </summary>
+    IEnumerator UploadPNG(string json)
+    {
+        UIManager sm = GetComponent<UIManager>();        
+        WWWForm form = new WWWForm();
+        form.AddField("jsonData", json);
+        WWW w = new WWW("http://api.example/ML/api.php?funkcja=dodaj", form);      
+        yield return w;
+        if (w.error != null)
+        {
+            Debug.Log(w.error);      
+        }
+
+    }
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public class Menu : MonoBehaviour 
+{
+    /// <summary>
+    /// Its name must match an Animator state; the menu takes input only while that state plays.
+    /// </summary>
+    public AnimationState OpenAnimation;
+
+    CanvasGroup canvasGroup;
+    Animator animator;
+
+	// Use this for initialization
+	void Awake () 
+    {
+        canvasGroup = GetComponent<CanvasGroup>();
+        animator = GetComponent<Animator>();
+        RectTransform rect = GetComponent<RectTransform>();
+        rect.offsetMax = rect.offsetMin = Vector2.zero;
+    }
+
+    public bool IsOpen
+    {
+        get
+        {
+            return animator.GetBool("isOpen");
+        }
+
+        set
+        {
+            animator.SetBool("isOpen", value);
+        }
+    }
+
+	// Update is called once per frame
+	void Update () 
+    {
+        if (!animator.GetCurrentAnimatorStateInfo(0).IsName(OpenAnimation.name))
+        {
+            canvasGroup.interactable = false;
+            canvasGroup.blocksRaycasts = false;
+        }
+        else
+        {
+            canvasGroup.interactable = true;
+            canvasGroup.blocksRaycasts = true;
+        }
+	}
+}
