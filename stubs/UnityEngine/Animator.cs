@@ -57,6 +57,8 @@ namespace UnityEngine
             states.Add(new State { trigger = trigger, name = state, length = length, behaviours = behaviours });
         }
 
+        internal bool Controls(string parameter) { return states.Any(s => s.parameter == parameter); }
+
         public bool GetBool(string name)
         {
             bool value;

@@ -154,7 +154,21 @@ namespace UnityEngine
 
         static IEnumerable<T> Shown<T>() where T : Component
         {
-            return Host.Live.OfType<T>().Where(c => c.gameObject.activeInHierarchy && (!(c is Behaviour) || ((Behaviour)(Component)c).enabled));
+            return Host.Live.OfType<T>().Where(c => c.gameObject.activeInHierarchy && (!(c is Behaviour) || ((Behaviour)(Component)c).enabled) && Visible(c.transform));
+        }
+
+        /// <summary>
+        /// A panel whose animator has an isOpen parameter hides its content while it is closed.
+        /// </summary>
+        static bool Visible(Transform t)
+        {
+            for (; t != null; t = t.parent)
+            {
+                Animator a = t.GetComponent<Animator>();
+                if (a != null && a.Controls("isOpen") && !a.GetBool("isOpen"))
+                    return false;
+            }
+            return true;
         }
 
         static string Flat(string text) { return text.Replace("\r\n", " / ").Replace("\n", " / "); }
