@@ -47,6 +47,14 @@ public abstract class Play
     }
 
     /// <summary>
+    /// What each `show` of the last run printed, in order.
+    /// </summary>
+    protected string[] Shows
+    {
+        get { return Output.Split(new[] { "\nscene " }, StringSplitOptions.None).Skip(1).ToArray(); }
+    }
+
+    /// <summary>
     /// The screen as `show` prints it now.
     /// </summary>
     protected static string Screen()

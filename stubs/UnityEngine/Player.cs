@@ -224,7 +224,7 @@ namespace UnityEngine
             }
             foreach (AsyncOperation op in loads.ToList())
             {
-                op.progress = Mathf.Min(op.progress + 0.3f, 0.9f);
+                op.progress = Mathf.Min(op.progress + 0.1f, 0.9f);
                 if (op.progress >= 0.9f && op.allowSceneActivation)
                 {
                     loads.Remove(op);
