@@ -37,7 +37,8 @@ public static class Scenes
     }
 
     /// <summary>
-    /// The live bricks, each with its type, the screen point of its middle and its colour.
+    /// The live bricks, each with its type, the screen point of its top where the camera sees it
+    /// best, and its colour.
     /// </summary>
     static void ShowBricks(List<string> lines)
     {
@@ -46,7 +47,8 @@ public static class Scenes
             Brick b = go.GetComponent<Brick>();
             if (b == null || b.isDead || Camera.main == null)
                 continue;
-            Vector3 p = Camera.main.WorldToScreenPoint(go.transform.TransformPoint(go.GetComponent<BoxCollider>().center));
+            BoxCollider box = go.GetComponent<BoxCollider>();
+            Vector3 p = Camera.main.WorldToScreenPoint(go.transform.TransformPoint(box.center + new Vector3(0, box.size.y / 2, box.size.z * 0.3f)));
             lines.Add(string.Format("brick {0} type {1} at {2:0} {3:0} colour {4}", b.ID, b.Type, p.x, p.y, go.GetComponent<MeshRenderer>().materials[0].color));
         }
     }

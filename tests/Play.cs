@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -23,6 +24,37 @@ public abstract class Play
         PlayerPrefs.Reload();
         PlayerPrefs.DeleteAll();
         Advertisement.Result = ShowResult.Finished;
+    }
+
+    /// <summary>
+    /// Prepares the saved progress before the game starts.
+    /// </summary>
+    protected static void Prepare(Action<List<WorldStat>> change)
+    {
+        Host.Reset();
+        LevelsStats stats = new GameObject("Stats", typeof(LevelsStats)).GetComponent<LevelsStats>();
+        stats.Load();
+        change(stats.Worlds);
+        stats.Save();
+    }
+
+    /// <summary>
+    /// Every level of a world won with one star, but the last, which is open.
+    /// </summary>
+    protected static void WonButLast(WorldStat world)
+    {
+        world.OpenWorld();
+        foreach (Stat level in world.Level)
+            level.Update(100, 60, level.Index < 19 ? 1 : 0);
+    }
+
+    /// <summary>
+    /// Plays the open level's board to the end, in an order that clears it.
+    /// </summary>
+    protected static void Win()
+    {
+        Take(Plan(left => left.Count == 0));
+        Device.Run("wait 5");
     }
 
     /// <summary>
@@ -72,12 +104,12 @@ public abstract class Play
     protected static List<Brick> Bricks { get { return Game.GetComponent<Board>().lBrick; } }
 
     /// <summary>
-    /// The screen point of a brick, as `show` gives it.
+    /// The screen point that `show` gives for a brick.
     /// </summary>
     protected static string At(Brick b)
     {
-        Vector3 p = Camera.main.WorldToScreenPoint(b.transform.TransformPoint(b.GetComponent<BoxCollider>().center));
-        return string.Format("{0:0} {1:0}", p.x, p.y);
+        string shown = Screen().Split('\n').First(l => l.StartsWith("brick " + b.ID + " "));
+        return string.Join(" ", shown.Split(' ').Skip(5).Take(2));
     }
 
     /// <summary>
@@ -98,5 +130,66 @@ public abstract class Play
         Brick[] pair = FreePair();
         Device.Run("click " + At(pair[0]));
         Device.Run("click " + At(pair[1]));
+    }
+
+    /// <summary>
+    /// Searches the bricks left, by the game's rules, for pairs to take one after another until
+    /// goal holds; null when no order gets there.
+    /// </summary>
+    protected static List<Brick[]> Plan(Func<List<Brick>, bool> goal)
+    {
+        return Search(Bricks.ToList(), goal, new HashSet<string>());
+    }
+
+    static List<Brick[]> Search(List<Brick> left, Func<List<Brick>, bool> goal, HashSet<string> seen)
+    {
+        if (goal(left))
+            return new List<Brick[]>();
+        if (!seen.Add(string.Join(",", left.Select(b => b.ID).OrderBy(id => id))))
+            return null;
+        foreach (Brick[] pair in Pairs(left))
+        {
+            List<Brick[]> plan = Search(left.Except(pair).ToList(), goal, seen);
+            if (plan != null)
+            {
+                plan.Insert(0, pair);
+                return plan;
+            }
+        }
+        return null;
+    }
+
+    protected static IEnumerable<Brick[]> Pairs(List<Brick> left)
+    {
+        List<Brick> free = left.Where(b => Free(b, left)).ToList();
+        for (int i = 0; i < free.Count; i++)
+            for (int j = i + 1; j < free.Count; j++)
+                if (free[i].Type == free[j].Type)
+                    yield return new[] { free[i], free[j] };
+    }
+
+    static bool Free(Brick b, List<Brick> left)
+    {
+        if (left.Any(o => o.Z > b.Z && Math.Abs(o.X - b.X) <= 1 && Math.Abs(o.Y - b.Y) <= 1))
+            return false;
+        Func<int, bool> blocked = dx => left.Any(o => o.Z == b.Z && o.X == b.X + dx && Math.Abs(o.Y - b.Y) <= 1);
+        return !blocked(2) || !blocked(-2);
+    }
+
+    /// <summary>
+    /// Clicks the pairs of a plan as a player would, letting each move's estimate finish and the
+    /// taken bricks go first.
+    /// </summary>
+    protected static void Take(IEnumerable<Brick[]> plan)
+    {
+        foreach (Brick[] pair in plan)
+        {
+            Device.Run("click " + At(pair[0]));
+            Device.Run("click " + At(pair[1]));
+            var estimate = (System.Threading.Thread)typeof(GameManager).GetField("thFF", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Game);
+            if (estimate != null)
+                estimate.Join(10000);
+            Device.Run("wait 0.6");
+        }
     }
 }
