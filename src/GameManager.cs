@@ -162,7 +162,7 @@ public class GameManager : MonoBehaviour
         stats = GetComponent<LevelsStats>();
         int i = 1;
         stats.Load();
-        Debug.Log(this + "World 0: " + stats.Worlds[0].GameTimeText + "\r\nWorld 1: " + stats.Worlds[0].GameTimeText + "\r\n Opened: " + stats.Worlds[0].OpenedCount);
+        Debug.Log(this + "World 0: " + stats.Worlds[0].GameTimeText + "\r\nWorld 1: " + stats.Worlds[1].GameTimeText + "\r\n Opened: " + stats.Worlds[0].OpenedCount);
         sounds = GetComponentInChildren<Sounds>();
 
         board = GetComponent<Board>();
@@ -407,14 +407,14 @@ public class GameManager : MonoBehaviour
     public void NextLevel()
     {
 
-        // Level can grow up to LevelsCount itself, one past the last index, before the world
-        // changes; World can likewise reach LevelAssets.Length.
-        if (Level < LevelsCount)
+        // Level grows up to the last index, LevelsCount - 1, before the world changes; World stops
+        // at the last world.
+        if (Level < LevelsCount - 1)
             Level++;
         else
         {
             //change world after world+1
-            if (World < GetComponent<Levels>().LevelAssets.Length)
+            if (World < GetComponent<Levels>().LevelAssets.Length - 1)
             {
                 World++;
                 Level = 0;

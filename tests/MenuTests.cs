@@ -144,7 +144,8 @@ public class MenuTests : Play
             game.StandardInput.WriteLine("wait 1");
             game.StandardInput.WriteLine("show");
             game.StandardInput.Close();
-            Output = game.StandardOutput.ReadToEnd();
+            log = new System.IO.StringWriter();
+            log.Write(game.StandardOutput.ReadToEnd());
             game.WaitForExit();
         }
         StringAssert.Contains("text LevelCoins: " + coins, Shows[0]);

@@ -15,11 +15,25 @@ public abstract class Play
     protected static readonly string[] ToWorld1 = { "wait 3.5", "press Play", "wait 1", "press World1", "wait 3" };
     protected static readonly string[] ToLevel1 = ToWorld1.Concat(new[] { "press Level1", "wait 2", "press Tutorial1Close", "wait 0.5" }).ToArray();
 
-    protected string Output;
+    protected StringWriter log = new StringWriter();
+    TextWriter console;
+
+    /// <summary>
+    /// What the game printed since the last start.
+    /// </summary>
+    protected string Output { get { return log.ToString(); } }
+
+    [TearDown]
+    public void PutBackTheConsole()
+    {
+        if (console != null)
+            Console.SetOut(console);
+    }
 
     [SetUp]
     public void FreshStart()
     {
+        console = console ?? Console.Out;
         Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "game-tests-prefs.json"));
         PlayerPrefs.Reload();
         PlayerPrefs.DeleteAll();
@@ -49,6 +63,17 @@ public abstract class Play
     }
 
     /// <summary>
+    /// Plans toward goal, starting the level anew while this layout cannot get there.
+    /// </summary>
+    protected static List<Brick[]> PlanOrRestart(Func<List<Brick>, bool> goal)
+    {
+        List<Brick[]> plan;
+        for (int tries = 0; (plan = Plan(goal)) == null && tries < 20; tries++)
+            Device.Run("press Restart");
+        return plan;
+    }
+
+    /// <summary>
     /// Plays the open level's board to the end, in an order that clears it.
     /// </summary>
     protected static void Win()
@@ -58,23 +83,15 @@ public abstract class Play
     }
 
     /// <summary>
-    /// Runs the start with these arguments and commands; the scene stays loaded for a look.
+    /// Runs the start with these arguments and commands; the scene stays loaded for a look and
+    /// more commands.
     /// </summary>
     protected string Run(string args, params object[] commands)
     {
         var lines = commands.SelectMany(c => c as string[] ?? new[] { (string)c });
-        var output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
-        {
-            Program.Run(args.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), new StringReader(string.Join("\n", lines)));
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Output = output.ToString();
+        log = new StringWriter();
+        Console.SetOut(log);
+        Program.Run(args.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), new StringReader(string.Join("\n", lines)));
         return Output;
     }
 

@@ -183,6 +183,8 @@ namespace UnityEngine
             lines.Add("open: " + string.Join(", ", Shown<Animator>().Where(a => a.GetBool("isOpen")).Select(a => a.name)));
             foreach (Text t in Shown<Text>().Where(t => t.text.Length > 0))
                 lines.Add("text " + t.name + ": " + Flat(t.text));
+            foreach (TextMesh t in Shown<TextMesh>())
+                lines.Add("text3d " + t.name + ": " + t.text);
             foreach (UI.Image i in Shown<UI.Image>().Where(i => i.sprite != null || i.fillAmount < 1 || !((Color32)i.color).Equals((Color32)Color.white)))
                 lines.Add(string.Format("image {0}: {1}fill {2:0.00}, colour {3}", i.name, i.sprite == null ? "" : "sprite " + i.sprite.name + ", ", i.fillAmount, i.color));
             foreach (Slider s in Shown<Slider>())

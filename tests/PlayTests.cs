@@ -1,0 +1,133 @@
+using System.Linq;
+using NUnit.Framework;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Playing a level: buying it, picking bricks, hints, undo, the dead end, the win and after.
+/// </summary>
+public class PlayTests : Play
+{
+    static readonly string[] ToLevel6 = { "wait 1", "press Level6", "wait 2" };
+
+    static void OpenLevel6()
+    {
+        Prepare(worlds => worlds[0].Level[5].Open());
+    }
+
+    static string Text(string name)
+    {
+        return Find<Text>(name).text;
+    }
+
+    [Test]
+    public void BuyingAnUnlockedLevelPaysAndPlaysIt()
+    {
+        Prepare(worlds =>
+        {
+            worlds[0].Level[0].Update(100, 30, 3);
+            worlds[0].Level[1].Unlock();
+        });
+        Run("--scene 1", "wait 1", "show", "press Level2", "wait 1");
+        StringAssert.Contains("image Level2: sprite Unlocked1", Shows[0]);
+        StringAssert.Contains("open: LevelSelect, MoreCoinsDialog", Screen());
+        Assert.AreEqual(0, Bank.instance.Cash);
+
+        Bank.instance.Put(2, true);
+        Run("--scene 1", "wait 1", "press Level2", "wait 1");
+        Assert.AreEqual(1, Bank.instance.Cash);
+        StringAssert.Contains("Analytics: levelBuy world=0, level=1, cash=1", Output);
+        Assert.AreEqual(1, GameManager.Level);
+        StringAssert.Contains("open: GamePlay, Tutorial2", Screen());
+        Prepare(worlds => Assert.IsTrue(worlds[0].Level[1].isOpen));
+    }
+
+    [Test]
+    public void PickingBricksByMouseAndTouchTakesFreePairs()
+    {
+        Run("--scene 1", ToLevel1.Skip(3).ToArray());
+        Brick[] pair = FreePair();
+        Brick other = Bricks.First(b => b.Type != pair[0].Type);
+        Device.Run("click " + At(pair[0]));
+        StringAssert.Contains("brick " + pair[0].ID + " type " + pair[0].Type + " at " + At(pair[0]) + " colour #FFDC50FF", Screen());
+        Device.Run("click " + At(pair[0]));
+        StringAssert.Contains(At(pair[0]) + " colour #FFFFFFFF", Screen());
+
+        Device.Run("click " + At(pair[0]));
+        Device.Run("tap " + At(pair[1]));
+        StringAssert.Contains("text3d PointText(Clone): +10", Screen());
+        Assert.AreEqual(6, Bricks.Count);
+        Assert.AreEqual("6", Text("Counter"));
+        Assert.AreEqual(Game.GetComponent<Simulator>().Moves.ToString(), Text("Moves"));
+        Device.Run("wait 0.6");
+        Take(new[] { FreePair() });
+        StringAssert.Contains("text3d PointText(Clone): +20", Screen());
+        Assert.AreEqual("x2", Text("Combo"));
+
+        other = Bricks.First(b => b.Type != Bricks[0].Type);
+        Device.Run("tap " + At(Bricks[0]));
+        Device.Run("tap " + At(other));
+        Assert.AreEqual("x1", Text("Combo"));
+        Assert.AreEqual(4, Bricks.Count);
+        Assert.IsFalse(Bricks.Any(b => b.isSelected));
+
+        Take(new[] { FreePair() });
+        Device.Run("wait 21");
+        Assert.AreEqual("x1", Text("Combo"));
+    }
+
+    [Test]
+    public void HintCostsACoinAndMarksAFreePair()
+    {
+        Run("--scene 1", ToLevel1.Skip(3).ToArray(), "press Hint", "wait 0.2");
+        StringAssert.Contains("MoreCoinsDialog", Screen());
+        Bank.instance.Put(1, false);
+        Run("--scene 1", ToLevel1.Skip(3).ToArray(), "press Hint", "wait 0.2", "show", "wait 1.5", "show");
+        Assert.AreEqual(0, Bank.instance.Cash);
+        Brick[] marked = Bricks.Where(b => b.GetComponent<MeshRenderer>().materials[0].color.ToString() == "#78FF78FF").ToArray();
+        Assert.AreEqual(2, marked.Length);
+        Assert.AreEqual(marked[0].Type, marked[1].Type);
+        StringAssert.Contains("triggers CoinRight: Open", Shows[0]);
+        StringAssert.Contains("text CoinRightText: 1", Shows[0]);
+        StringAssert.Contains("text CoinRightNewText: 0", Shows[0]);
+        StringAssert.Contains("triggers Coins: Deposit", Shows[1]);
+    }
+
+    [Test]
+    public void UndoCostsACoinAndBringsTheLastPairBack()
+    {
+        Run("--scene 1", ToLevel1.Skip(3).ToArray(), "press Undo", "wait 0.2");
+        StringAssert.Contains("MoreCoinsDialog", Screen());
+        Bank.instance.Put(2, false);
+        Run("--scene 1", ToLevel1.Skip(3).ToArray(), "press Undo");
+        Assert.AreEqual(2, Bank.instance.Cash);
+        Take(new[] { FreePair() });
+        Take(new[] { FreePair() });
+        Assert.AreEqual("x2", Text("Combo"));
+        Device.Run("press Undo");
+        Assert.AreEqual(1, Bank.instance.Cash);
+        Assert.AreEqual(6, Bricks.Count);
+        Assert.AreEqual("6 · 8", Text("Counter"));
+        StringAssert.Contains("triggers CoinLeft: Open", Screen());
+        Device.Run("press Undo");
+        Assert.AreEqual(1, Bank.instance.Cash);
+        Assert.AreEqual(6, Bricks.Count);
+        Take(new[] { FreePair() });
+        Assert.AreEqual("50", Text("Points"));
+    }
+
+    [Test]
+    public void ADeadEndSaysSoAndItsButtonStartsAgain()
+    {
+        OpenLevel6();
+        Run("--scene 1", ToLevel6);
+        Take(PlanOrRestart(left => left.Count > 0 && !Pairs(left).Any()));
+        Assert.AreEqual("0", Text("Moves"));
+        Device.Run("wait 1.2");
+        StringAssert.Contains("text InfoText: Sorry, bad moves... /  Try again...", Screen());
+        StringAssert.Contains("Analytics: deadEnd world=0, level=5, bricksLeft=0", Output);
+        Device.Run("press InfoButton");
+        Assert.AreEqual(20, Bricks.Count);
+        Assert.AreEqual(GameManager.GameState.Playing, Game.CurrentGameState);
+    }
+}
