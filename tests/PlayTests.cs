@@ -130,4 +130,127 @@ public class PlayTests : Play
         Assert.AreEqual(20, Bricks.Count);
         Assert.AreEqual(GameManager.GameState.Playing, Game.CurrentGameState);
     }
+
+    [Test]
+    public void WinningCountsStarsAndPaysOnlyForNewOnes()
+    {
+        Run("", ToLevel1);
+        Win();
+        string screen = Screen();
+        StringAssert.Contains("open: GamePlay, GameOverDialog", screen);
+        StringAssert.Contains("Perfect!", screen);
+        Assert.AreEqual(3, Bank.instance.Cash);
+        Assert.IsTrue(Find<Image>("Star3").color.ToString() == "#FFFFFFFF");
+        StringAssert.Contains("Analytics: gameOver world=0, level=0, score=100, stars=3", Output);
+        StringAssert.Contains("Social: score 100 to leaderboard_world1", Output);
+        StringAssert.Contains("PlayGames: achievement achievement_world1_perfect steps ", Output);
+        Prepare(worlds =>
+        {
+            Assert.AreEqual(3, worlds[0].Level[0].Stars);
+            Assert.IsTrue(worlds[0].Level[1].isUnlocked);
+        });
+
+        Bank.instance.Put(1, false);
+        Run("", ToLevel1.Take(5).ToArray(), "press Level1", "wait 1");
+        Take(new[] { FreePair() });
+        Take(new[] { FreePair() });
+        Device.Run("tap " + At(Bricks.First(b => b.Type == 0)));
+        Device.Run("tap " + At(Bricks.First(b => b.Type == 1)));
+        Win();
+        StringAssert.Contains("text GameOverPoints: 60", Screen());
+        StringAssert.DoesNotContain("Perfect!", Screen());
+        StringAssert.Contains("stars=2", Output);
+        Assert.AreEqual(4, Bank.instance.Cash);
+    }
+
+    [Test]
+    public void AfterAGameTheButtonsAndEscapeLeadOn()
+    {
+        Run("--scene 1", ToLevel1.Skip(3).ToArray());
+        Win();
+        Device.Run("press GameOverExit");
+        StringAssert.Contains("open: LevelSelect", Screen());
+        Assert.AreEqual(1, GameManager.Level);
+        Device.Run("press Level1");
+        Device.Run("wait 1");
+        Win();
+        Device.Run("press Next");
+        Assert.AreEqual(1, GameManager.Level);
+        Assert.AreEqual(12, Bricks.Count);
+
+        Device.Run("key Escape");
+        StringAssert.Contains("open: GamePlay, NewGameDialog", Screen());
+        Device.Run("press No");
+        Assert.AreEqual(GameManager.GameState.Playing, Game.CurrentGameState);
+        Brick before = Bricks[0];
+        Device.Run("key Escape");
+        Device.Run("press Yes");
+        Assert.IsTrue(before == null);
+        before = Bricks[0];
+        Device.Run("press Restart");
+        Assert.IsTrue(before == null);
+        Device.Run("press ReturnToLevelSelect");
+        Assert.AreEqual(GameManager.GameState.LevelSelect, Game.CurrentGameState);
+        Device.Run("press Level1");
+        Device.Run("wait 1");
+        Device.Run("press Exit");
+        Assert.AreEqual(0, Host.SceneIndex);
+
+        Prepare(worlds => worlds[0].Level[19].Open());
+        Run("--scene 1", "wait 1", "press Level20", "wait 2");
+        Win();
+        Device.Run("press Next");
+        Assert.AreEqual(1, GameManager.World);
+        Assert.AreEqual(0, GameManager.Level);
+        Assert.AreEqual(8, Bricks.Count);
+        StringAssert.DoesNotContain("Exception", Output);
+        Bank.instance.Put(2, false);
+        Device.Run("press ResetGame");
+        Assert.AreEqual(0, Bank.instance.Cash);
+        Assert.IsTrue(Host.QuitRequested);
+    }
+
+    [Test]
+    public void FifthSenseFillsTheBarsAfterEachMove()
+    {
+        var estimates = new System.Collections.Concurrent.ConcurrentQueue<FifthSense.ReturnData>();
+        FifthSense.FifthSenseReady keep = estimates.Enqueue;
+        FifthSense.OnFifthReady += keep;
+        try
+        {
+            OpenLevel6();
+            Run("--scene 1", ToLevel6);
+            Take(new[] { FreePair() });
+        }
+        finally
+        {
+            FifthSense.OnFifthReady -= keep;
+        }
+        Assert.AreEqual(2, estimates.Count);
+        Image win = Find<Image>("WinBar"), fail = Find<Image>("FailBar");
+        Assert.AreEqual(Game.WinColor.ToString(), win.color.ToString());
+        Assert.AreEqual(Game.FailColor.ToString(), fail.color.ToString());
+        Assert.IsTrue(estimates.Any(e => Mathf.Abs(Mathf.Clamp01((float)e.Wins / e.Calculations) - win.fillAmount) < 1e-4
+            && Mathf.Abs(Mathf.Clamp01((float)e.Fails / e.Calculations) - fail.fillAmount) < 1e-4));
+    }
+
+    [Test]
+    public void PlayAloneSaysHowTheSimulatorFared()
+    {
+        Run("--scene 1", ToLevel1.Skip(3).ToArray(), "press PlayAlone");
+        StringAssert.Contains("text InfoText: Great, I made it, WIN!", Screen());
+        Assert.AreEqual(0, Bricks.Count);
+
+        Run("--scene 1", ToLevel1.Skip(3).ToArray());
+        Take(Plan(left => left.Count == 2));
+        Device.Run("press PlayAlone");
+        StringAssert.Contains("text InfoText: Nothing to play with!", Screen());
+
+        OpenLevel6();
+        Run("--scene 1", ToLevel6);
+        Take(PlanOrRestart(left => left.Count > 2 && Pairs(left).Any() && new FindSeed().FindSolution(left, 0).RestBricks > 0));
+        int rest = new FindSeed().FindSolution(Bricks, 0).RestBricks;
+        Device.Run("press PlayAlone");
+        StringAssert.Contains("text InfoText: not good, some bricks left: " + rest, Screen());
+    }
 }
