@@ -411,7 +411,7 @@ public static class Scenes
         Menu settings = Panel<Menu>("SettingsPanel", play, "SettingsShow");
         settings.OpenAnimation = new AnimationState { name = "SettingsShow" };
         ui.SettingsPanel = settings.gameObject;
-        Btn("Settings", play, () => settings.IsOpen = !settings.IsOpen);
+        Btn("SettingsButton", play, () => settings.IsOpen = !settings.IsOpen);
         GameObject list = Ui("SettingsList", settings, typeof(Accordion));
         ui.MusicPlayer = Ui("MusicPlayer", list);
         foreach (string name in new[] { "MusicSlider", "SFXSlider" })

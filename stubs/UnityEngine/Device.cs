@@ -174,8 +174,9 @@ namespace UnityEngine
         static string Flat(string text) { return text.Replace("\r\n", " / ").Replace("\n", " / "); }
 
         /// <summary>
-        /// The screen as text: the scene, the open menus and dialogs, texts, images, controls, GUI
-        /// labels, the sounds and animator triggers since the last look, and the camera.
+        /// The screen as text: the scene, the open menus and dialogs, texts, images, controls,
+        /// lights, scrolled textures, GUI labels, the sounds and animator triggers since the last
+        /// look, and the camera.
         /// </summary>
         public static string Show()
         {
@@ -198,6 +199,10 @@ namespace UnityEngine
                 lines.Add("triggers " + a.name + ": " + string.Join(", ", a.fired));
                 a.fired.Clear();
             }
+            foreach (Light l in Shown<Light>())
+                lines.Add(string.Format("light {0}: intensity {1:0.00}, colour {2}", l.name, l.intensity, l.color));
+            foreach (Renderer r in Shown<Renderer>().Where(r => r.material.mainTextureOffset != Vector2.zero))
+                lines.Add("texture " + r.name + ": offset " + r.material.mainTextureOffset);
             foreach (string label in Host.Labels)
                 lines.Add("label: " + label);
             if (Host.Played.Count > 0)
