@@ -17,12 +17,30 @@ public class Export : MonoBehaviour {
 
     }
 
+    /// <summary>
+    /// With true, renders the level's thumbnail and shows the current level as JSON, ready for
+    /// SaveToCloud; with false, closes the dialog.
+    /// </summary>
     public void OpenJsonPanel(bool yn)
     {
+        if (yn)
+        {
+            RenderCamera.targetTexture = RenderText;
+            RenderCamera.Render();
+            rawImage.texture = RenderText;
+            Levels.Info level = GameManager.CurrentLevelJson;
+            level.LevelImage = RenderToText(RenderText);
+            json = JsonUtility.ToJson(level);
+            txtField.text = json;
+        }
+        else
+        {
+            gm.HideDialog();
+        }
     }
 
     /// <summary>
-    /// Upload starts only for non-empty json; json begins empty and nothing shown here sets it.
+    /// Upload starts only for non-empty json, which OpenJsonPanel(true) sets.
     /// </summary>
     public void SaveToCloud()
     {

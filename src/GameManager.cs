@@ -534,7 +534,7 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
-                    Debug.Log(String.Format("[{0}] Returned after {1}ms with seed {2} and bricksCount: {3}", rd.Calculation, rd.Time, rd.RestBricks, board.CurrentSeed));
+                    Debug.Log(String.Format("[{0}] Returned after {1}ms with seed {2} and bricksCount: {3}", rd.Calculation, rd.Time, board.CurrentSeed, rd.RestBricks));
                     tt += rd.Time;
                 }
             }

@@ -63,6 +63,31 @@ public abstract class Play
     }
 
     /// <summary>
+    /// Builds the editor's temp level (key T) from bricks given as x, y, layer.
+    /// </summary>
+    protected static void Build(params int[] bricks)
+    {
+        char[] data = new string('0', 2 * 576).ToCharArray();
+        for (int i = 0; i < bricks.Length; i += 3)
+        {
+            int at = bricks[i + 2] * 576 + bricks[i + 1] * 32 + bricks[i];
+            data[at] = '1';
+            data[at + 1] = '2';
+            data[at + 32] = '3';
+            data[at + 33] = '4';
+        }
+        Build(new string(data));
+    }
+
+    protected static void Build(string levelData)
+    {
+        LevelInfo level = ScriptableObject.CreateInstance<LevelInfo>();
+        level.LevelData = levelData;
+        Game.GetComponent<Levels>().TempLevelAsset = level;
+        Device.Run("key T");
+    }
+
+    /// <summary>
     /// Plans toward goal, starting the level anew while this layout cannot get there.
     /// </summary>
     protected static List<Brick[]> PlanOrRestart(Func<List<Brick>, bool> goal)

@@ -8,31 +8,6 @@ using UnityEngine;
 /// </summary>
 public class RuleTests : Play
 {
-    /// <summary>
-    /// Builds the editor's temp level (key T) from bricks given as x, y, layer.
-    /// </summary>
-    static void Build(params int[] bricks)
-    {
-        char[] data = new string('0', 2 * 576).ToCharArray();
-        for (int i = 0; i < bricks.Length; i += 3)
-        {
-            int at = bricks[i + 2] * 576 + bricks[i + 1] * 32 + bricks[i];
-            data[at] = '1';
-            data[at + 1] = '2';
-            data[at + 32] = '3';
-            data[at + 33] = '4';
-        }
-        Build(new string(data));
-    }
-
-    static void Build(string levelData)
-    {
-        LevelInfo level = ScriptableObject.CreateInstance<LevelInfo>();
-        level.LevelData = levelData;
-        Game.GetComponent<Levels>().TempLevelAsset = level;
-        Device.Run("key T");
-    }
-
     static Brick Brick(int x, int y, int z)
     {
         return Bricks.First(b => b.X == x && b.Y == y && b.Z == z);

@@ -192,6 +192,10 @@ namespace UnityEngine
                 lines.Add(string.Format("slider {0}: {1:0.##}", s.name, s.value));
             foreach (Toggle t in Shown<Toggle>())
                 lines.Add("toggle " + t.name + ": " + (t.isOn ? "on" : "off"));
+            foreach (InputField f in Shown<InputField>().Where(f => f.text.Length > 0))
+                lines.Add(string.Format("field {0}: {1}{2} ({3} characters)", f.name, f.text.Substring(0, Math.Min(f.text.Length, 60)), f.text.Length > 60 ? "..." : "", f.text.Length));
+            foreach (RawImage r in Shown<RawImage>().Where(r => r.texture != null))
+                lines.Add(string.Format("raw image {0}: {1}x{2}", r.name, r.texture.width, r.texture.height));
             foreach (ScrollRect s in Shown<ScrollRect>())
                 lines.Add(string.Format("scroll {0}: {1:0.00}", s.name, s.horizontalNormalizedPosition));
             foreach (Animator a in Shown<Animator>().Where(a => a.fired.Count > 0))
