@@ -97,19 +97,24 @@ public class RuleTests : Play
     public void EstimatesTellAClearableBoardFromADeadOne()
     {
         var estimates = new List<FifthSense.ReturnData>();
-        FifthSense.FifthSenseReady keep = estimates.Add;
-        Run("--scene 1", ToLevel1.Skip(3).ToArray());
-        FindSeed.ReturnData greedy = new FindSeed().FindSolution(Bricks, 7);
-        Assert.AreEqual(7, greedy.Calculation);
-        Assert.AreEqual(0, greedy.RestBricks);
-
-        Prepare(worlds => worlds[0].Level[5].Open());
-        Run("--scene 1", "wait 1", "press Level6", "wait 2");
+        int test = System.Threading.Thread.CurrentThread.ManagedThreadId;
+        FifthSense.FifthSenseReady keep = rd =>
+        {
+            if (System.Threading.Thread.CurrentThread.ManagedThreadId == test)
+                estimates.Add(rd);
+        };
         FifthSense.OnFifthReady += keep;
         try
         {
+            Run("--scene 1", ToLevel1.Skip(3).ToArray());
+            FindSeed.ReturnData greedy = new FindSeed().FindSolution(Bricks, 7);
+            Assert.AreEqual(7, greedy.Calculation);
+            Assert.AreEqual(0, greedy.RestBricks);
             FifthSense.Clear();
             new FifthSense(Bricks, true);
+
+            Prepare(worlds => worlds[0].Level[5].Open());
+            Run("--scene 1", "wait 1", "press Level6", "wait 2");
             Take(PlanOrRestart(left => left.Count > 0 && !Pairs(left).Any()));
             FifthSense.Clear();
             new FifthSense(Bricks, true);
@@ -119,6 +124,7 @@ public class RuleTests : Play
             FifthSense.OnFifthReady -= keep;
         }
         Assert.Greater(estimates.First().Wins, 0);
+        Assert.AreEqual(0, estimates.First().Fails);
         Assert.AreEqual(0, estimates.Last().Wins);
         Assert.AreEqual(1, estimates.Last().Fails);
         Assert.AreEqual(Bricks.Count, new FindSeed().FindSolution(Bricks, 0).RestBricks);
