@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float pitch = 1;
-        public float volume = 1;
 
         public bool isPlaying { get; private set; }
 

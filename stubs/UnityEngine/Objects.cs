@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (not Unity itself): objects, components, the transform hierarchy
 // and the inspector attributes, written from what the game's scripts and the example call.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -86,8 +85,6 @@ namespace UnityEngine
                 AddComponent(t);
         }
 
-        public GameObject() : this("New Game Object") { }
-
         public bool activeSelf { get { return active; } }
 
         public bool activeInHierarchy
@@ -102,8 +99,6 @@ namespace UnityEngine
             active = value;
             Host.Refresh(this);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -199,14 +194,11 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
-        public void StopAllCoroutines() { Host.StopCoroutines(this); }
         public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time); }
         public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-        public void CancelInvoke() { Host.CancelInvoke(this, null); }
-        public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentTransform;
@@ -217,8 +209,6 @@ namespace UnityEngine
 
         public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
@@ -253,8 +243,6 @@ namespace UnityEngine
             get { return parent == null ? localScale : Vector3.Scale(parent.lossyScale, localScale); }
         }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -272,8 +260,6 @@ namespace UnityEngine
             if (dir.magnitude > 1e-6f)
                 rotation = Quaternion.LookRotation(dir, Vector3.up);
         }
-
-        public Transform Find(string childName) { return children.FirstOrDefault(c => c.name == childName); }
     }
 
     public class RectTransform : Transform

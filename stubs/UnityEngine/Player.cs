@@ -262,12 +262,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine co in coroutines.Where(co => co.owner == (object)owner))
-                co.done = true;
-        }
-
         static void Step(Coroutine co)
         {
             while (co.stack.Count > 0)
@@ -340,12 +334,7 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
-            invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == (object)owner && i.method == method);
+            invokes.RemoveAll(i => i.owner == (object)owner && i.method == method);
         }
 
         internal static void Destroy(Object obj, float t)
