@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not Unity itself): objects, components, the transform hierarchy
 // and the inspector attributes, written from what the game's scripts and the example call.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
