@@ -97,6 +97,20 @@ public static class Scenes
         return go.GetComponent<T>();
     }
 
+    /// <summary>
+    /// The info dialog; its button closes it before the message's own listeners run.
+    /// </summary>
+    static DialogMenu Info(UnityEngine.Object canvas, UnityAction close)
+    {
+        DialogMenu info = Panel<DialogMenu>("InfoDialog", canvas, "DialogShow");
+        InfoPanel panel = info.gameObject.AddComponent<InfoPanel>();
+        panel.icons = new[] { Sprite("InfoIcon") };
+        panel.imageHolder = Img("InfoIcon", info);
+        panel.infoText = Label("InfoText", info);
+        panel.button = Btn("InfoButton", info, close);
+        return info;
+    }
+
     static Animator Trigger(Component on, string trigger, string state, params StateMachineBehaviour[] behaviours)
     {
         Animator a = on.GetComponent<Animator>() ?? on.gameObject.AddComponent<Animator>();
@@ -226,12 +240,7 @@ public static class Scenes
         Btn("Back", worlds, () => loader.ShowMenu(main));
         loader.loadProgress = Ui("LoadProgress", worlds, typeof(Slider)).GetComponent<Slider>();
 
-        DialogMenu info = Panel<DialogMenu>("InfoDialog", canvas.transform, "DialogShow");
-        InfoPanel panel = info.gameObject.AddComponent<InfoPanel>();
-        panel.icons = new[] { Sprite("InfoIcon") };
-        panel.imageHolder = Img("InfoIcon", info);
-        panel.infoText = Label("InfoText", info);
-        panel.button = Btn("InfoButton", info, loader.HideDialog);
+        DialogMenu info = Info(canvas, loader.HideDialog);
 
         DialogMenu lotteryDialog = Panel<DialogMenu>("LotteryDialog", canvas.transform, "DialogShow");
         lotteryDialog.gameObject.AddComponent<AudioSource>();
@@ -478,12 +487,7 @@ public static class Scenes
         moreCoins.adbtn = Btn("WatchAd", more, bank.ShowRewardedAd);
         Btn("MoreCoinsClose", more, gm.HideDialog);
 
-        DialogMenu info = dialogs[6] = Panel<DialogMenu>("InfoDialog", canvas, "DialogShow");
-        InfoPanel panel = info.gameObject.AddComponent<InfoPanel>();
-        panel.icons = new[] { Sprite("InfoIcon") };
-        panel.imageHolder = Img("InfoIcon", info);
-        panel.infoText = Label("InfoText", info);
-        panel.button = Btn("InfoButton", info, gm.HideDialog);
+        dialogs[6] = Info(canvas, gm.HideDialog);
 
         string[] tutorials = { "Tap two free bricks of one kind to take them.", "A brick is free when one long side is open and nothing lies on it.", "Quick pairs raise the combo." };
         for (int i = 0; i < 3; i++)

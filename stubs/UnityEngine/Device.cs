@@ -154,7 +154,7 @@ namespace UnityEngine
 
         static IEnumerable<T> Shown<T>() where T : Component
         {
-            return Host.Live.OfType<T>().Where(c => c.gameObject.activeInHierarchy && (!(c is Behaviour) || ((Behaviour)(Component)c).enabled) && Visible(c.transform));
+            return Host.Live.OfType<T>().Where(c => Host.Active(c) && Visible(c.transform));
         }
 
         /// <summary>

@@ -138,8 +138,7 @@ namespace UnityEngine
                 c.awoken = true;
                 Send(c, "Awake");
             }
-            var b = c as Behaviour;
-            bool enabled = on && !c.destroyed && (b == null || b.enabled);
+            bool enabled = Active(c);
             if (enabled && !c.enableCalled)
             {
                 c.enableCalled = true;
@@ -202,9 +201,7 @@ namespace UnityEngine
                     c.started = true;
                     Send(c, "Start");
                 }
-            foreach (Component c in Live.ToList())
-                if (c.started && Active(c))
-                    Send(c, "Update");
+            SendAll("Update");
             RunCoroutines(false);
             foreach (Invoked i in invokes.Where(i => i.at <= Time.time + 1e-4f).ToList())
             {
@@ -213,9 +210,7 @@ namespace UnityEngine
                     Send(i.owner, i.method);
             }
             Labels.Clear();
-            foreach (Component c in Live.ToList())
-                if (c.started && Active(c))
-                    Send(c, "OnGUI");
+            SendAll("OnGUI");
             RunCoroutines(true);
             foreach (var d in destroys.Where(d => d.Value <= Time.time + 1e-4f).ToList())
             {
@@ -241,7 +236,17 @@ namespace UnityEngine
             }
         }
 
-        static bool Active(Component c)
+        static void SendAll(string message)
+        {
+            foreach (Component c in Live.ToList())
+                if (c.started && Active(c))
+                    Send(c, message);
+        }
+
+        /// <summary>
+        /// Live, on an object active in the hierarchy, and enabled where it can be disabled.
+        /// </summary>
+        internal static bool Active(Component c)
         {
             var b = c as Behaviour;
             return !c.destroyed && c.gameObject.activeInHierarchy && (b == null || b.enabled);
