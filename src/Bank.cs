@@ -69,7 +69,8 @@ public class Bank : MonoBehaviour
 
     public void Trigger()
     {
-        BankCashFlow(this, Cash, true);
+        if (BankCashFlow != null)
+            BankCashFlow(this, Cash, true);
     }
     /// <summary>
     /// Deducts only when the balance covers count; otherwise nothing changes and false is returned.

@@ -61,7 +61,7 @@ public class FifthSense  {
             st.Stop();
             Time = st.ElapsedMilliseconds;
             ReturnData rd = new ReturnData();
-            rd.Calculations = Nodes.Count;
+            rd.Calculations = Nodes.Count + 1;
             rd.Fails = Fail;
             rd.Wins = Wins;
             // Throws if OnFifthReady has no subscriber.

@@ -253,10 +253,8 @@ public class GameManager : MonoBehaviour
         // result; ShowFF reads it from Update and does the UI work on the main thread.
         lrd = new FifthSense.ReturnData();
         lrd = rd;
-        // thFF is created in UpdateMoves, so this assumes UpdateMoves started the thread before
-        // FifthSense reported back.
-        if (thFF.IsAlive)
-            thFF.Abort();
+        // Only the thread that reported is ended; after a quick move thFF is already a newer one.
+        Thread.CurrentThread.Abort();
     }
 
     /// <summary>
@@ -754,12 +752,11 @@ public class GameManager : MonoBehaviour
     }
     void NoMoreMovesLeft()
     {
+        // The count is sent before the board is cleaned, so it is the bricks left.
+        uanal.DeadEnd(World, Level, board.lBrick.Count);
         board.Clean();
 
-        // The board is cleaned before the count is sent, so the reported number is the lBrick
-        // count after Clean.
         ShowDialog(6);
-        uanal.DeadEnd(World, Level, board.lBrick.Count);
         Dialogs[6].GetComponent<InfoPanel>().ShowInfo(0, "Sorry, bad moves...\r\n Try again...", InfoMessageType.NoMoreMoves);
     }
 
@@ -879,17 +876,18 @@ public class GameManager : MonoBehaviour
         }
         else if (Level == (stats.Worlds[World].Level.Count - 1) && stats.Worlds[World].LevelsWon == stats.Worlds[World].Level.Count)
         {
+            int next = World;
             if (World < 2)
-                World++;
+                next++;
             else
                 Settings.instance.WorldUnlocked = 3;
             // In the editor WorldUnlocked is always set again, so the unlock message can be tested
             // even when the world is already open.
-            if (!stats.Worlds[World].isOpen || Application.isEditor)
-                Settings.instance.WorldUnlocked = World;
-            stats.Worlds[World].OpenWorld();
-            stats.Worlds[World].Level[0].Open();
-            stats.Worlds[World].LastPlayed = 0;
+            if (!stats.Worlds[next].isOpen || Application.isEditor)
+                Settings.instance.WorldUnlocked = next;
+            stats.Worlds[next].OpenWorld();
+            stats.Worlds[next].Level[0].Open();
+            stats.Worlds[next].LastPlayed = 0;
         }
 
         stats.Save();

@@ -13,8 +13,8 @@ public class InfoPanel : MonoBehaviour
 
     public void ShowInfo(int type, string text, GameManager.InfoMessageType imt)
     {
-        // Each call adds another listener without clearing, so repeated calls raise the event once
-        // per earlier call.
+        // The earlier message's listener goes first, so the event is raised once per click.
+        button.onClick.RemoveAllListeners();
         button.onClick.AddListener(() =>
         {
             // Throws if nothing has subscribed to OnInfoButtonClick when the button is clicked.
@@ -27,6 +27,7 @@ public class InfoPanel : MonoBehaviour
 
     public void ShowInfo(int type, string text)
     {
+        button.onClick.RemoveAllListeners();
         imageHolder.sprite = icons[type];
         infoText.text = text;
     }

@@ -93,6 +93,7 @@ public class MenuTests : Play
         StringAssert.DoesNotContain("triggers LotteryCoin" + (coins + 1), Shows[0]);
         StringAssert.Contains("open: MainMenu\n", Shows[1].Replace("\r", ""));
         Assert.AreEqual(coins, new GameObject("Vault", typeof(Bank)).GetComponent<Bank>().Cash);
+        StringAssert.DoesNotContain("Exception", Output);
 
         Run("", "wait 3.5", "press Play", "wait 0.5", "key Escape", "wait 0.5", "show", "key Escape", "show");
         StringAssert.Contains("open: MainMenu", Shows[0]);

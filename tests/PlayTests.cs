@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.UI;
@@ -123,12 +124,19 @@ public class PlayTests : Play
         Run("--scene 1", ToLevel6);
         Take(PlanOrRestart(left => left.Count > 0 && !Pairs(left).Any()));
         Assert.AreEqual("0", Text("Moves"));
+        int bricksLeft = Bricks.Count;
         Device.Run("wait 1.2");
         StringAssert.Contains("text InfoText: Sorry, bad moves... /  Try again...", Screen());
-        StringAssert.Contains("Analytics: deadEnd world=0, level=5, bricksLeft=0", Output);
+        StringAssert.Contains("Analytics: deadEnd world=0, level=5, bricksLeft=" + bricksLeft, Output);
         Device.Run("press InfoButton");
         Assert.AreEqual(20, Bricks.Count);
         Assert.AreEqual(GameManager.GameState.Playing, Game.CurrentGameState);
+
+        Take(PlanOrRestart(left => left.Count > 0 && !Pairs(left).Any()));
+        Device.Run("wait 1.2");
+        int loads = Regex.Matches(Output, "Loaded Bricks").Count;
+        Device.Run("press InfoButton");
+        Assert.AreEqual(loads + 1, Regex.Matches(Output, "Loaded Bricks").Count);
     }
 
     [Test]
@@ -196,9 +204,11 @@ public class PlayTests : Play
         Device.Run("press Exit");
         Assert.AreEqual(0, Host.SceneIndex);
 
-        Prepare(worlds => worlds[0].Level[19].Open());
-        Run("--scene 1", "wait 1", "press Level20", "wait 2");
+        Prepare(worlds => WonButLast(worlds[0]));
+        Run("", ToWorld1, "press Level20", "wait 2");
         Win();
+        StringAssert.Contains("to leaderboard_world1", Output);
+        StringAssert.Contains("Analytics: gameOver world=0, level=19", Output);
         Device.Run("press Next");
         Assert.AreEqual(1, GameManager.World);
         Assert.AreEqual(0, GameManager.Level);
@@ -218,20 +228,21 @@ public class PlayTests : Play
         FifthSense.OnFifthReady += keep;
         try
         {
-            OpenLevel6();
-            Run("--scene 1", ToLevel6);
-            Take(new[] { FreePair() });
+            Run("--scene 1", ToLevel1.Skip(3).ToArray());
+            Take(Plan(left => left.Count == 2));
         }
         finally
         {
             FifthSense.OnFifthReady -= keep;
         }
-        Assert.AreEqual(2, estimates.Count);
+        Assert.AreEqual(4, estimates.Count);
+        Assert.IsTrue(estimates.All(e => e.Wins + e.Fails <= e.Calculations));
         Image win = Find<Image>("WinBar"), fail = Find<Image>("FailBar");
         Assert.AreEqual(Game.WinColor.ToString(), win.color.ToString());
         Assert.AreEqual(Game.FailColor.ToString(), fail.color.ToString());
-        Assert.IsTrue(estimates.Any(e => Mathf.Abs(Mathf.Clamp01((float)e.Wins / e.Calculations) - win.fillAmount) < 1e-4
-            && Mathf.Abs(Mathf.Clamp01((float)e.Fails / e.Calculations) - fail.fillAmount) < 1e-4));
+        Assert.That(fail.fillAmount, Is.InRange(0, 1));
+        Assert.IsTrue(estimates.Any(e => Mathf.Abs((float)e.Wins / e.Calculations - win.fillAmount) < 1e-4
+            && Mathf.Abs((float)e.Fails / e.Calculations - fail.fillAmount) < 1e-4));
     }
 
     [Test]
@@ -241,10 +252,13 @@ public class PlayTests : Play
         StringAssert.Contains("text InfoText: Great, I made it, WIN!", Screen());
         Assert.AreEqual(0, Bricks.Count);
 
-        Run("--scene 1", ToLevel1.Skip(3).ToArray());
+        Device.Run("press InfoButton");
+        Device.Run("press Tutorial1Close");
         Take(Plan(left => left.Count == 2));
         Device.Run("press PlayAlone");
         StringAssert.Contains("text InfoText: Nothing to play with!", Screen());
+        Device.Run("press InfoButton");
+        Assert.AreEqual(2, Bricks.Count);
 
         OpenLevel6();
         Run("--scene 1", ToLevel6);

@@ -97,11 +97,24 @@ public class RuleTests : Play
     public void EstimatesTellAClearableBoardFromADeadOne()
     {
         var estimates = new List<FifthSense.ReturnData>();
-        int test = System.Threading.Thread.CurrentThread.ManagedThreadId;
+        System.Threading.Thread mine = null;
         FifthSense.FifthSenseReady keep = rd =>
         {
-            if (System.Threading.Thread.CurrentThread.ManagedThreadId == test)
+            if (System.Threading.Thread.CurrentThread == mine)
                 estimates.Add(rd);
+        };
+        // On a thread of its own, as the game runs it: the game's handler ends the thread that
+        // reported.
+        System.Action estimate = () =>
+        {
+            List<Brick> board = Bricks;
+            mine = new System.Threading.Thread(() =>
+            {
+                FifthSense.Clear();
+                new FifthSense(board, true);
+            });
+            mine.Start();
+            mine.Join();
         };
         FifthSense.OnFifthReady += keep;
         try
@@ -110,14 +123,12 @@ public class RuleTests : Play
             FindSeed.ReturnData greedy = new FindSeed().FindSolution(Bricks, 7);
             Assert.AreEqual(7, greedy.Calculation);
             Assert.AreEqual(0, greedy.RestBricks);
-            FifthSense.Clear();
-            new FifthSense(Bricks, true);
+            estimate();
 
             Prepare(worlds => worlds[0].Level[5].Open());
             Run("--scene 1", "wait 1", "press Level6", "wait 2");
             Take(PlanOrRestart(left => left.Count > 0 && !Pairs(left).Any()));
-            FifthSense.Clear();
-            new FifthSense(Bricks, true);
+            estimate();
         }
         finally
         {

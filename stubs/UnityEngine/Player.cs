@@ -28,6 +28,12 @@ namespace UnityEngine
         static int building, pendingScene = -1;
 
         public static bool EditorMode;
+
+        /// <summary>
+        /// Whether a scene is being built: what is wired now stands for the scene's saved setup.
+        /// </summary>
+        internal static bool Building { get { return building > 0; } }
+
         public static bool QuitRequested { get; internal set; }
         public static int SceneIndex { get; private set; }
         public static string SceneName { get; private set; }

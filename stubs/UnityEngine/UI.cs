@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's UI (not Unity itself): graphics and controls that keep their
-// values, events with listeners, and the pointer handler interfaces. A control takes a click only
-// while it is active and interactable and no CanvasGroup above it turns input off.
+// values, events with listeners (those wired while the scene is built stay as its persistent
+// calls), and the pointer handler interfaces. A control takes a click only while it is active and
+// interactable and no CanvasGroup above it turns input off.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
@@ -13,9 +14,16 @@ namespace UnityEngine.Events
     public class UnityEvent
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
+        readonly List<UnityAction> persistent = new List<UnityAction>();
 
-        public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
+        public void AddListener(UnityAction call)
+        {
+            calls.Add(call);
+            if (Host.Building)
+                persistent.Add(call);
+        }
+
+        public void RemoveAllListeners() { calls.RemoveAll(c => !persistent.Contains(c)); }
 
         public void Invoke()
         {
@@ -27,9 +35,16 @@ namespace UnityEngine.Events
     public class UnityEvent<T0>
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+        readonly List<UnityAction<T0>> persistent = new List<UnityAction<T0>>();
 
-        public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
+        public void AddListener(UnityAction<T0> call)
+        {
+            calls.Add(call);
+            if (Host.Building)
+                persistent.Add(call);
+        }
+
+        public void RemoveAllListeners() { calls.RemoveAll(c => !persistent.Contains(c)); }
 
         public void Invoke(T0 arg0)
         {
