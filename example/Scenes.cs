@@ -377,7 +377,7 @@ public static class Scenes
         foreach (bool left in new[] { true, false })
         {
             string side = left ? "CoinLeft" : "CoinRight";
-            Animator coin = Trigger(Img(side, play, "Coin"), "Open", "CoinOpen", ScriptableObject.CreateInstance<t1>());
+            Animator coin = Trigger(Img(side, play, "Coin"), "Open", "CoinOpen");
             Text was = Label(side + "Text", coin), now = Label(side + "NewText", coin);
             if (left)
             {
@@ -442,7 +442,7 @@ public static class Scenes
         points.PointsText = Label("GameOverPoints", over);
         points.Stars = Enumerable.Range(1, 3).Select(i => Img("Star" + i, over, "Star")).ToArray();
         foreach (Image star in points.Stars)
-            Trigger(star, "Start", "StarStart").AddBoolState("Cash", "StarCash", "StarLit");
+            Trigger(star, "Start", "StarStart").AddBoolState("Cash", "StarCash", "StarLit", 1, ScriptableObject.CreateInstance<t1>());
         points.StarShowSound = Clip("StarShow");
         points.CoinAddSound = Clip("CoinAdd");
         points.particlesPrefab = starBurst;

@@ -21,12 +21,15 @@ public class EasyGesture : MonoBehaviour
 
     /// <summary>
     /// A pinch reports each frame's change of the fingers' distance in pixels, and its speed in
-    /// hundreds of pixels a second; fingers moving apart zoom in.
+    /// hundreds of pixels a second; fingers moving apart zoom in. A finger touching down starts a
+    /// new pinch.
     /// </summary>
     void Update()
     {
         if (Input.touchCount == 2)
         {
+            if (Input.GetTouch(0).phase == TouchPhase.Began || Input.GetTouch(1).phase == TouchPhase.Began)
+                lastDistance = -1;
             float distance = Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position);
             float change = Mathf.Abs(distance - lastDistance);
             if (lastDistance >= 0 && change > 0 && onZoom != null)

@@ -3,7 +3,6 @@ using System.Text.RegularExpressions;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.Advertisements;
-using UnityEngine.Audio;
 using UnityEngine.UI;
 
 /// <summary>
@@ -51,7 +50,7 @@ public class EffectsTests : Play
         Device.Run("pinch 200");
         Assert.AreEqual(30, Camera.main.fieldOfView);
         Device.Run("pinch -150");
-        Assert.That(Camera.main.fieldOfView, Is.InRange(30.5f, 65));
+        Assert.AreEqual(52.5f, Camera.main.fieldOfView, 1e-3);
 
         Device.Run("press Pin");
         StringAssert.Contains("image Pin: sprite PinOn", Screen());
@@ -82,11 +81,7 @@ public class EffectsTests : Play
             "slide MusicSlider -20", "slide SFXSlider -10", "press SettingsButton", "wait 0.2", "slide SFXSlider -30");
         StringAssert.Contains("MusicSlider does not take the click", Output);
         StringAssert.Contains("SFXSlider does not take the click", Output);
-        float volume;
-        Game.UI.Mixer.GetFloat("MusicVol", out volume);
-        Assert.AreEqual(-20, volume);
-        Game.UI.Mixer.GetFloat("SFXVol", out volume);
-        Assert.AreEqual(-10, volume);
+        StringAssert.Contains("mixer Master: MusicVol -20, SFXVol -10", Screen());
         Assert.AreEqual(-10, Settings.instance.SoundVOL);
 
         Device.Run("press Gyro");

@@ -91,7 +91,8 @@ public class PlayTests : Play
         StringAssert.Contains("triggers CoinRight: Open", Shows[0]);
         StringAssert.Contains("text CoinRightText: 1", Shows[0]);
         StringAssert.Contains("text CoinRightNewText: 0", Shows[0]);
-        StringAssert.Contains("triggers Coins: Deposit", Shows[1]);
+        StringAssert.Contains("triggers Coins: Deposit", Shows[0]);
+        StringAssert.DoesNotContain("Deposit", Shows[1]);
     }
 
     [Test]
@@ -144,10 +145,13 @@ public class PlayTests : Play
     {
         Run("", ToLevel1);
         Win();
+        Device.Run("wait 2");
         string screen = Screen();
         StringAssert.Contains("open: GamePlay, GameOverDialog", screen);
         StringAssert.Contains("Perfect!", screen);
         Assert.AreEqual(3, Bank.instance.Cash);
+        StringAssert.Contains("text Coins: 3", screen);
+        StringAssert.Contains("triggers Coins: Deposit", screen);
         Assert.IsTrue(Find<Image>("Star3").color.ToString() == "#FFFFFFFF");
         StringAssert.Contains("Analytics: gameOver world=0, level=0, score=100, stars=3", Output);
         StringAssert.Contains("Social: score 100 to leaderboard_world1", Output);

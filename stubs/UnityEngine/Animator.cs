@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not Unity itself): an Animator with bool and trigger parameters and
 // a small controller that the scene sets: a bool chooses between two states, a trigger plays its
-// state for a while and calls the StateMachineBehaviours attached to it.
+// state for a while; both call the StateMachineBehaviours attached to their state.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -35,6 +35,7 @@ namespace UnityEngine
         List<string> triggers = new List<string>();
         State playing;
         float playingUntil;
+        Dictionary<State, float> leaving = new Dictionary<State, float>();
 
         /// <summary>
         /// Triggers set since the screen was last shown.
@@ -42,11 +43,12 @@ namespace UnityEngine
         internal List<string> fired = new List<string>();
 
         /// <summary>
-        /// Controller: while the bool is true layer 0 is in state, otherwise in otherwise.
+        /// Controller: while the bool is true layer 0 is in state, otherwise in otherwise. When the
+        /// bool turns true the state plays for length seconds, then its behaviours' OnStateExit runs.
         /// </summary>
-        public void AddBoolState(string parameter, string state, string otherwise)
+        public void AddBoolState(string parameter, string state, string otherwise, float length = 0, params StateMachineBehaviour[] behaviours)
         {
-            states.Add(new State { parameter = parameter, name = state, otherwise = otherwise });
+            states.Add(new State { parameter = parameter, name = state, otherwise = otherwise, length = length, behaviours = behaviours });
         }
 
         /// <summary>
@@ -65,7 +67,13 @@ namespace UnityEngine
             return bools.TryGetValue(name, out value) && value;
         }
 
-        public void SetBool(string name, bool value) { bools[name] = value; }
+        public void SetBool(string name, bool value)
+        {
+            if (value && !GetBool(name))
+                foreach (State s in states.Where(st => st.parameter == name && st.behaviours.Length > 0))
+                    leaving[s] = Time.time + s.length;
+            bools[name] = value;
+        }
 
         public void SetTrigger(string name)
         {
@@ -91,6 +99,12 @@ namespace UnityEngine
         {
             if (playing != null && Time.time >= playingUntil)
                 Leave();
+            foreach (State s in leaving.Where(l => Time.time >= l.Value).Select(l => l.Key).ToList())
+            {
+                leaving.Remove(s);
+                foreach (StateMachineBehaviour b in s.behaviours)
+                    b.OnStateExit(this, new AnimatorStateInfo(s.name), 0);
+            }
             foreach (string t in triggers.ToList())
             {
                 State s = states.FirstOrDefault(st => st.trigger == t);
@@ -118,6 +132,7 @@ namespace UnityEngine
         {
             bools = new Dictionary<string, bool>(bools);
             triggers = new List<string>();
+            leaving = new Dictionary<State, float>();
             fired = new List<string>();
         }
     }

@@ -40,7 +40,14 @@ namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
-        readonly Dictionary<string, float> values = new Dictionary<string, float>();
+        /// <summary>
+        /// Every mixer made, for the screen to show their values.
+        /// </summary>
+        internal static readonly List<AudioMixer> All = new List<AudioMixer>();
+
+        internal readonly Dictionary<string, float> values = new Dictionary<string, float>();
+
+        public AudioMixer() { All.Add(this); }
 
         public string snapshot { get; internal set; }
 

@@ -176,7 +176,7 @@ namespace UnityEngine
         /// <summary>
         /// The screen as text: the scene, the open menus and dialogs, texts, images, controls,
         /// lights, scrolled textures, GUI labels, the sounds and animator triggers since the last
-        /// look, and the camera.
+        /// look, the mixers' values, and the camera.
         /// </summary>
         public static string Show()
         {
@@ -212,6 +212,8 @@ namespace UnityEngine
             if (Host.Played.Count > 0)
                 lines.Add("sounds: " + string.Join(", ", Host.Played));
             Host.Played.Clear();
+            foreach (Audio.AudioMixer m in Audio.AudioMixer.All.Where(m => m.values.Count > 0))
+                lines.Add("mixer " + m.name + ": " + string.Join(", ", m.values.Select(v => string.Format("{0} {1:0.##}", v.Key, v.Value))));
             Camera cam = Camera.main;
             if (cam != null)
                 lines.Add(string.Format("camera: fov {0:0.0} at {1}", cam.fieldOfView, cam.transform.position));
