@@ -98,12 +98,11 @@ namespace UnityEngine
         void Update()
         {
             if (playing != null && Time.time >= playingUntil)
-                Leave();
+                Leave(playing);
             foreach (State s in leaving.Where(l => Time.time >= l.Value).Select(l => l.Key).ToList())
             {
                 leaving.Remove(s);
-                foreach (StateMachineBehaviour b in s.behaviours)
-                    b.OnStateExit(this, new AnimatorStateInfo(s.name), 0);
+                Leave(s);
             }
             foreach (string t in triggers.ToList())
             {
@@ -112,7 +111,7 @@ namespace UnityEngine
                     continue;
                 triggers.Remove(t);
                 if (playing != null)
-                    Leave();
+                    Leave(playing);
                 playing = s;
                 playingUntil = Time.time + s.length;
                 foreach (StateMachineBehaviour b in s.behaviours)
@@ -120,10 +119,10 @@ namespace UnityEngine
             }
         }
 
-        void Leave()
+        void Leave(State s)
         {
-            State s = playing;
-            playing = null;
+            if (s == playing)
+                playing = null;
             foreach (StateMachineBehaviour b in s.behaviours)
                 b.OnStateExit(this, new AnimatorStateInfo(s.name), 0);
         }

@@ -11,12 +11,16 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public class UnityEvent
+    /// <summary>
+    /// The listeners of an event; those added while a scene is being built are its persistent
+    /// calls, which RemoveAllListeners keeps.
+    /// </summary>
+    public abstract class UnityEventBase<TCall>
     {
-        readonly List<UnityAction> calls = new List<UnityAction>();
-        readonly List<UnityAction> persistent = new List<UnityAction>();
+        protected readonly List<TCall> calls = new List<TCall>();
+        readonly List<TCall> persistent = new List<TCall>();
 
-        public void AddListener(UnityAction call)
+        public void AddListener(TCall call)
         {
             calls.Add(call);
             if (Host.Building)
@@ -24,7 +28,10 @@ namespace UnityEngine.Events
         }
 
         public void RemoveAllListeners() { calls.RemoveAll(c => !persistent.Contains(c)); }
+    }
 
+    public class UnityEvent : UnityEventBase<UnityAction>
+    {
         public void Invoke()
         {
             foreach (UnityAction call in calls.ToList())
@@ -32,20 +39,8 @@ namespace UnityEngine.Events
         }
     }
 
-    public class UnityEvent<T0>
+    public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
     {
-        readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-        readonly List<UnityAction<T0>> persistent = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call)
-        {
-            calls.Add(call);
-            if (Host.Building)
-                persistent.Add(call);
-        }
-
-        public void RemoveAllListeners() { calls.RemoveAll(c => !persistent.Contains(c)); }
-
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> call in calls.ToList())
