@@ -418,7 +418,7 @@ public static class Scenes
 
         // Settings: a panel that opens over the play screen, with the volume sliders.
         Menu settings = Panel<Menu>("SettingsPanel", play, "SettingsShow");
-        settings.OpenAnimation = new AnimationState { name = "SettingsShow" };
+        settings.OpenAnimation = "SettingsShow";
         ui.SettingsPanel = settings.gameObject;
         Btn("SettingsButton", play, () => settings.IsOpen = !settings.IsOpen);
         GameObject list = Ui("SettingsList", settings, typeof(Accordion));

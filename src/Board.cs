@@ -252,7 +252,7 @@ public class Board : MonoBehaviour
         typeGroup = new int[36];
 
         // clean lBrick
-        lBrick.Clear();
+        Clean();
         // Load all parent bricks from gameobject tag
         LoadParentBricks();
         // --------------------------Load Random level
@@ -300,7 +300,7 @@ public class Board : MonoBehaviour
                 item.Z == tempZ && item.Y == ba.Y + 1 && item.X == tempX + 2 ||
                 item.Z == tempZ && item.Y == ba.Y - 1 && item.X == tempX + 2)
             {
-                rigth = item.isDead;
+                rigth &= item.isDead;
             }
 
 
@@ -309,7 +309,7 @@ public class Board : MonoBehaviour
                item.Z == tempZ && item.Y == ba.Y + 1 && item.X == tempX - 2 ||
                item.Z == tempZ && item.Y == ba.Y - 1 && item.X == tempX - 2)
             {
-                left = item.isDead;
+                left &= item.isDead;
             }
 
         }
@@ -558,8 +558,10 @@ public class Board : MonoBehaviour
                     {
                         int rnd = Randomize(imax);
                         // A six-digit ID from the seeded generator; it is never 0, so isOnTop
-                        // treats it as a real brick.
+                        // treats it as a real brick. A drawn ID already taken moves up to a free one.
                         int zrnd = pseudRandom.Next(100000, 200000);
+                        while (lBrick.Exists(b => b.ID == zrnd))
+                            zrnd++;
 
                         // With the default offsets, x=4, y=2, layer 1 gives (2, 0.41, -1.36)
                         // before the per-scene offset, which is chosen by build index.
@@ -574,14 +576,13 @@ public class Board : MonoBehaviour
                         if (!virtualGame)
                         {
                             PlaceBrick(rndPos, br);
+                            // The temp object only carries data; PlaceBrick has already copied it.
+                            DestroyImmediate(tempvar);
                         }
                         else
                         {
                             lBrick.Add(br);
                         }
-
-                        // The temp object only carries data; PlaceBrick has already copied it.
-                        DestroyImmediate(tempvar);
                     }
 
                 }

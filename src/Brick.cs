@@ -272,7 +272,7 @@ public class Brick : MonoBehaviour
     /// Each call lowers UppY by downSpeed until it passes Position.y, then snaps into place and
     /// raises BrickGround once. E.g. start 10, step 1.44 and target 0 land on the seventh call.
     /// </summary>
-    void eUpdate()
+    void Update()
     {
         if (goDown)
         {

@@ -82,6 +82,7 @@ public class Export : MonoBehaviour {
         {
             Debug.Log(w.error);      
         }
+        w.Dispose();
 
     }
 }

@@ -170,7 +170,7 @@ public class FifthSense  {
 
     /// <summary>
     /// Bricks are two X units wide, so neighbours sit at X±2 and Y within ±1 on the same Z. A side
-    /// stays free when no neighbour is there or the neighbour isDead.
+    /// stays free when no neighbour is there or every neighbour there isDead.
     /// </summary>
     bool isFree(Brick ba)
     {
@@ -185,12 +185,12 @@ public class FifthSense  {
 
             if ((b.Z == zsend && b.Y == ysend && b.X == (xsend + 2)) || (b.Z == zsend && b.Y == (ysend + 1) && b.X == (xsend + 2) || (b.Z == zsend && b.Y == (ysend - 1) && b.X == (xsend + 2))))
             {
-                free2 = b.isDead;
+                free2 &= b.isDead;
             }
 
             if ((b.Z == zsend && b.Y == ysend && b.X == (xsend - 2)) || (b.Z == zsend && b.Y == (ysend + 1) && b.X == (xsend - 2) || (b.Z == zsend && b.Y == (ysend - 1) && b.X == (xsend - 2))))
             {
-                free1 = b.isDead;
+                free1 &= b.isDead;
             }
 
 

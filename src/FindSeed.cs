@@ -148,12 +148,12 @@ public class FindSeed  {
 
             if ((b.Z == zsend && b.Y == ysend && b.X == (xsend + 2)) || (b.Z == zsend && b.Y == (ysend + 1) && b.X == (xsend + 2) || (b.Z == zsend && b.Y == (ysend - 1) && b.X == (xsend + 2))))
             {
-                free2 = b.isDead;
+                free2 &= b.isDead;
             }
 
             if ((b.Z == zsend && b.Y == ysend && b.X == (xsend - 2)) || (b.Z == zsend && b.Y == (ysend + 1) && b.X == (xsend - 2) || (b.Z == zsend && b.Y == (ysend - 1) && b.X == (xsend - 2))))
             {
-                free1 = b.isDead;
+                free1 &= b.isDead;
             }
 
 

@@ -242,8 +242,8 @@ public class GameLoader : MonoBehaviour
         }
         else if(Settings.instance.WorldUnlocked == 3 && 
             stats.Worlds[0].LevelsWon == stats.Worlds[0].Level.Count && 
-            stats.Worlds[0].LevelsWon == stats.Worlds[1].Level.Count && 
-            stats.Worlds[0].LevelsWon == stats.Worlds[2].Level.Count)
+            stats.Worlds[1].LevelsWon == stats.Worlds[1].Level.Count && 
+            stats.Worlds[2].LevelsWon == stats.Worlds[2].Level.Count)
         {
             ShowMenu(Menus[1]);
             ShowDialog(0);

@@ -468,10 +468,10 @@ public class GameManager : MonoBehaviour
                 timer += Time.deltaTime;
                 UI.TimerText.text = GameTimer();
 
-                if (Input.GetMouseButtonDown(0))
+                if (Input.GetMouseButtonDown(0) && Input.touchCount == 0)
                 {
-                    // A mouse click is ignored while a full pair is held. In play this also runs
-                    // on touch devices next to the tap gesture handler.
+                    // A mouse click is ignored while a full pair is held. A touch's emulated click
+                    // is left to the tap gesture handler, so a tap selects once.
                     if ((Selected0 == null || Selected1 == null))
                         Select(Input.mousePosition);
 
@@ -779,7 +779,10 @@ public class GameManager : MonoBehaviour
             {
 
                 // A new background thread is started after every move update while the board still
-                // has moves; it clears FifthSense and rebuilds it from the current brick list.
+                // has moves; it clears FifthSense and rebuilds it from the current brick list. The
+                // previous one is stopped first, so two never share FifthSense's counters.
+                if (thFF != null)
+                    thFF.Abort();
                 thFF = new Thread(FifthSenseF);
                 thFF.Start();
             }

@@ -59,7 +59,8 @@ public class LevelButton : MonoBehaviour
 	{
 		Button m_button = GetComponent<Button>();
 
-		tm = new Texture2D(128, 128);
+		if (tm == null)
+			tm = new Texture2D(128, 128);
 
 		LevelNumber = no;
 		TextureData = textureData;
@@ -128,6 +129,7 @@ public class LevelButton : MonoBehaviour
     {
         Partikle.Emit(20);
         ButtonState = State.Open;
+        pbi.State = State.Open;
 
         Button m_button = GetComponent<Button>();
 
@@ -139,7 +141,6 @@ public class LevelButton : MonoBehaviour
         m_button.onClick.RemoveAllListeners();
         m_button.onClick.AddListener(() =>
         {
-            // Sends pbi, whose State field still holds the state given to Set, not Open.
             OnLevelButtonClick(m_button, pbi);
         });
 

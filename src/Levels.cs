@@ -94,6 +94,7 @@ public class Levels : MonoBehaviour
             gm.Dialogs[6].GetComponent<InfoPanel>().ShowInfo(0, www.error);
             gm.ShowDialog(gm.Dialogs[6]);
         }
+        www.Dispose();
     }
 
     public void GetLevelNet(int index)

@@ -3,9 +3,9 @@ using UnityEngine;
 public class Menu : MonoBehaviour 
 {
     /// <summary>
-    /// Its name must match an Animator state; the menu takes input only while that state plays.
+    /// Must match an Animator state's name; the menu takes input only while that state plays.
     /// </summary>
-    public AnimationState OpenAnimation;
+    public string OpenAnimation;
 
     CanvasGroup canvasGroup;
     Animator animator;
@@ -35,7 +35,7 @@ public class Menu : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
     {
-        if (!animator.GetCurrentAnimatorStateInfo(0).IsName(OpenAnimation.name))
+        if (!animator.GetCurrentAnimatorStateInfo(0).IsName(OpenAnimation))
         {
             canvasGroup.interactable = false;
             canvasGroup.blocksRaycasts = false;

@@ -31,11 +31,11 @@ public class PlayGames : MonoBehaviour
         // Activate the Google Play Games platform
         PlayGamesPlatform.Activate();
 
-        // Reporting waits for this callback; isActive stays false until it runs.
+        // Reporting waits for this callback; isActive stays false until a sign-in succeeds.
         Social.localUser.Authenticate((bool success) =>
         {
-            isActive = true;
-            Settings.instance.GPSOK = true;
+            isActive = success;
+            Settings.instance.GPSOK = success;
         });
     }
 

@@ -149,10 +149,8 @@ public class Score : MonoBehaviour
             if (timerOn)
             {            
             countDown -= Time.deltaTime;
-            // Fill is countdown times 0.15, so it only reaches the full bar below about 6.7
-            // seconds left; with the default 20-second timer the bar stays full for the first 13.3
-            // seconds.
-            timerImage.fillAmount = countDown * 0.15f;
+            // Fill is the share of TimerAmount left, so the bar drains evenly from full to empty.
+            timerImage.fillAmount = countDown / TimerAmount;
             // On expiry the combo drops to x1 and the timer stops until the next match.
             if (countDown < 0)
             {

@@ -17,7 +17,7 @@ public class UV_panner : MonoBehaviour {
        // Scrolls the texture left at 0.04 UV units per second; smoothDeltaTime evens out frame
        // spikes.
        offset += new Vector2(-0.04f, 0) * Time.smoothDeltaTime;
-        if (offset == new Vector2(1,1))
+        if (offset.x <= -1)
             offset = Vector2.zero;
 
         mr.material.mainTextureOffset = offset;

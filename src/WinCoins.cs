@@ -22,7 +22,7 @@ public class WinCoins : MonoBehaviour {
         // Shows up to three coin icons; any Cash above 3 still shows only three.
         coins[0].enabled = Cash >= 1 ? true : false;
         coins[1].enabled = Cash >= 2 ? true : false;
-        coins[2].enabled = Cash == 3 ? true : false;
+        coins[2].enabled = Cash >= 3 ? true : false;
 
         WinText.text = "You Won  " + Cash.ToString() + " Coins!";
         GetComponent<AudioSource>().Stop();

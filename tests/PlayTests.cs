@@ -125,6 +125,9 @@ public class PlayTests : Play
         Run("--scene 1", ToLevel6);
         Take(PlanOrRestart(left => left.Count > 0 && !Pairs(left).Any()));
         Assert.AreEqual("0", Text("Moves"));
+        Bank.instance.Put(1, false);
+        Device.Run("press Hint");
+        Assert.AreEqual(1, Bank.instance.Cash);
         int bricksLeft = Bricks.Count;
         Device.Run("wait 1.2");
         StringAssert.Contains("text InfoText: Sorry, bad moves... /  Try again...", Screen());

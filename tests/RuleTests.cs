@@ -46,6 +46,9 @@ public class RuleTests : Play
         simulator.ShowHint();
         Assert.AreEqual(0, Bank.instance.Cash);
         Assert.IsFalse(Bricks.Any(b => b.GetComponent<MeshRenderer>().materials[0].color.ToString() == "#78FF78FF"));
+        Bank.instance.Put(1, false);
+        simulator.ShowHint();
+        Assert.AreEqual(0, Bank.instance.Cash);
     }
 
     [Test]
@@ -81,6 +84,7 @@ public class RuleTests : Play
         score.ComboNull();
         score.Hit(false, Vector3.zero);
         Device.Run("wait 19");
+        Assert.AreEqual(0.05f, score.timerImage.fillAmount, 0.01f);
         score.Hit(false, Vector3.zero);
         Assert.AreEqual(770, score.Total);
         Device.Run("wait 21");

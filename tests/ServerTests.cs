@@ -114,6 +114,7 @@ public class ServerTests : Play
         Assert.AreEqual(28, Bricks.Count);
         Build(Enumerable.Range(0, 16).SelectMany(i => new[] { 2 * i, 8, 0 }).ToArray());
         Device.Run("key R");
+        Assert.IsFalse(Bricks.Any(b => b == null));
         Assert.IsTrue(Output.Contains("Returned after"));
         foreach (Match tried in Regex.Matches(Output, @"Returned after \d+ms with seed (\d+) and bricksCount: (\d+)"))
         {
@@ -124,6 +125,7 @@ public class ServerTests : Play
 
         Device.Run("key N");
         Assert.AreEqual(1, GameManager.Level);
+        Assert.AreEqual(Bricks.Count, Regex.Matches(Screen(), "^brick ", RegexOptions.Multiline).Count);
         Device.Run("key S");
         Assert.IsTrue(File.Exists(Regex.Match(Output, "Screenshot: (.*png)").Groups[1].Value));
         Device.Run("key P");

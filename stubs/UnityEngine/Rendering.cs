@@ -217,11 +217,6 @@ namespace UnityEngine
         public bool blocksRaycasts = true;
     }
 
-    public class AnimationState
-    {
-        public string name { get; set; }
-    }
-
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public class GUIStyleState
