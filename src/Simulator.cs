@@ -93,7 +93,7 @@ public class Simulator : MonoBehaviour {
 
 		// A hint costs one coin and marks the first candidate pair; pressing again while Hint is
 		// set clears the marks.
-		if (bank.Cash > 0 && !Hint && pairedBricks.Count > 0) {
+		if (bank.Cash > 0 && !Hint && pairedBricks.Count > 0 && board.lBrick.Count > 0) {
 			Hint = !Hint;
 			bank.Take (1, "Hint");
 			// Expects UpdateFreeList to have filled at least one pair before this.

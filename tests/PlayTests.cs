@@ -171,7 +171,9 @@ public class PlayTests : Play
         Take(new[] { FreePair() });
         Device.Run("tap " + At(Bricks.First(b => b.Type == 0)));
         Device.Run("tap " + At(Bricks.First(b => b.Type == 1)));
-        Win();
+        Take(Plan(left => left.Count == 0));
+        Device.Run("press Hint");
+        Device.Run("wait 5");
         StringAssert.Contains("text GameOverPoints: 60", Screen());
         StringAssert.DoesNotContain("Perfect!", Screen());
         StringAssert.Contains("stars=2", Output);
