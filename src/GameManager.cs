@@ -780,9 +780,9 @@ public class GameManager : MonoBehaviour
 
                 // A new background thread is started after every move update while the board still
                 // has moves; it clears FifthSense and rebuilds it from the current brick list. The
-                // previous one is stopped first, so two never share FifthSense's counters.
+                // previous one is waited for first, so two never share FifthSense's counters.
                 if (thFF != null)
-                    thFF.Abort();
+                    thFF.Join();
                 thFF = new Thread(FifthSenseF);
                 thFF.Start();
             }
