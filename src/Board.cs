@@ -247,11 +247,7 @@ public class Board : MonoBehaviour
 
         pseudRandom = new MonoRandom(seed); // make a same random seed
 
-        // clean up bricks
-        brickCount = 0;
-        typeGroup = new int[36];
-
-        // clean lBrick
+        // clean up bricks and lBrick
         Clean();
         // Load all parent bricks from gameobject tag
         LoadParentBricks();
