@@ -27,7 +27,7 @@ public class Board : MonoBehaviour
     private int starty;
 
     // random generator
-    private MonoRandom pseudRandom;
+    private Random pseudRandom;
 
     // gameobject array
     private GameObject[] ParentBricks = new GameObject[37];
@@ -121,7 +121,7 @@ public class Board : MonoBehaviour
 
     int GetRandomSeed()
     {
-        MonoRandom rand = new MonoRandom();
+        Random rand = new Random();
         // Int GetHashCode returns the value itself, so the seed is a positive number from this
         // range and never 0.
         int rndSeed = rand.Next(1000000000,1931315528);
@@ -175,7 +175,7 @@ public class Board : MonoBehaviour
 
     int ReturnRandomSeed(Levels.Info li)
     {
-        MonoRandom rm = new MonoRandom();
+        Random rm = new Random();
         int[] seeds = new int[5];
         seeds[0] = li.seed1;
         seeds[1] = li.seed2;
@@ -213,7 +213,7 @@ public class Board : MonoBehaviour
         }
 
         CurrentSeed = seed;
-        pseudRandom = new MonoRandom(seed); // make a same random seed
+        pseudRandom = new Random(seed); // make a same random seed
 
         // LoadNewLayout adds to brickCount, so the counters must be reset first.
         Clean();
@@ -245,7 +245,7 @@ public class Board : MonoBehaviour
         int seed = GetRandomSeed();
         CurrentSeed = seed;
 
-        pseudRandom = new MonoRandom(seed); // make a same random seed
+        pseudRandom = new Random(seed); // make a same random seed
 
         // clean up bricks and lBrick
         Clean();
