@@ -115,12 +115,12 @@ public class FindSeed  {
         for (int a = 0; a < 36; a++)
         {
 
-            Brick[] dupa = freeBricks.FindAll(br => br.Type == a).ToArray();
-            count = dupa.GetLength(0);
+            Brick[] sameType = freeBricks.FindAll(br => br.Type == a).ToArray();
+            count = sameType.GetLength(0);
             if (count >= 2)
             {
-                pairedBricks.Add(dupa[0]);
-                pairedBricks.Add(dupa[1]);
+                pairedBricks.Add(sameType[0]);
+                pairedBricks.Add(sameType[1]);
                 groups[a] += count;
                 pairs++;
             }

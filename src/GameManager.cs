@@ -251,7 +251,6 @@ public class GameManager : MonoBehaviour
     {
         // This runs on the FifthSense thread, not the Unity main thread, so it only stores the
         // result; ShowFF reads it from Update and does the UI work on the main thread.
-        lrd = new FifthSense.ReturnData();
         lrd = rd;
         // Only the thread that reported is ended; after a quick move thFF is already a newer one.
         Thread.CurrentThread.Abort();
@@ -717,7 +716,7 @@ public class GameManager : MonoBehaviour
     {
 
         FifthSense.Clear();
-        FifthSense fs = new FifthSense(board.lBrick, true);
+        new FifthSense(board.lBrick, true);
     }
     /// <summary>
     /// Show Fail and Win predictions when FailSense is enabled
@@ -731,14 +730,14 @@ public class GameManager : MonoBehaviour
         if (lrd.Wins != lrd_old.Wins)
         {
             lrd_old = lrd;
-            float fail = lrd.Wins;
+            float wins = lrd.Wins;
             float calc = lrd.Calculations;
-            float win = lrd.Fails;
-            // The fill values are taken crosswise: p is built from Wins and drives the win image,
-            // f is built from Fails and drives the fail image. With 30 wins and 70 fails out of
-            // 100 calculations the win bar fills to 0.3 and the fail bar to 0.7.
-            float p = (fail / calc * 100);
-            float f = (win / calc * 100);
+            float fails = lrd.Fails;
+            // p is the share of wins and drives the win image, f the share of fails and drives
+            // the fail image. With 30 wins and 70 fails out of 100 calculations the win bar fills
+            // to 0.3 and the fail bar to 0.7.
+            float p = (wins / calc * 100);
+            float f = (fails / calc * 100);
 
 
             imgWin.color = WinColor;
