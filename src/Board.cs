@@ -324,7 +324,6 @@ public class Board : MonoBehaviour
         if (br1.Type == br2.Type)
             if (isFree(br1) && isFree(br2))
             {
-                bool temp_matched = true;
                 if (!fast)
                 {
                     // add historay record
@@ -342,7 +341,7 @@ public class Board : MonoBehaviour
                 lBrick.Remove(br1);
                 lBrick.Remove(br2);
 
-                return temp_matched;
+                return true;
             }
 
         // deselect
@@ -415,9 +414,9 @@ public class Board : MonoBehaviour
     {
         foreach (var item in lBrick)
         {
-            if (item.GetComponent<Brick>().isSelected)
+            if (item.isSelected)
             {
-                item.GetComponent<Brick>().Deselect(0, false);
+                item.Deselect(0, false);
             }
         }
     }
@@ -593,9 +592,9 @@ public class Board : MonoBehaviour
         int rem;
         int levelSize = 576;
 
-        string levels = CurrentLevel.LevelData;
+        string levelData = CurrentLevel.LevelData;
 
-        if (levels == null)
+        if (levelData == null)
         {
             Debug.Log("No level string, return!");
             return;
@@ -603,11 +602,11 @@ public class Board : MonoBehaviour
 
         // The layer count is the length / 576, e.g. 1728 digits give 3 layers; any other length is
         // rejected.
-        int layerCount = Math.DivRem(levels.Length, levelSize, out rem);
+        int layerCount = Math.DivRem(levelData.Length, levelSize, out rem);
 
         if (rem != 0)
         {
-            Debug.LogError("Bad level array size: " + levels.Length);
+            Debug.LogError("Bad level array size: " + levelData.Length);
             return;
         }
 
@@ -617,7 +616,7 @@ public class Board : MonoBehaviour
             for (int y = 0; y < h; y++)
                 for (int x = 0; x < w; x++)
                 {
-                    t = int.Parse(levels.Substring(s, 1));
+                    t = int.Parse(levelData.Substring(s, 1));
                     iBoard[K, y, x] = t;
 
                     // Only the top-left corner is counted, so brickCount is bricks, not cells.
