@@ -68,12 +68,10 @@ public class Export : MonoBehaviour {
     }
 
     /// <summary>
-    /// Posts json as the form field "jsonData"; a failure is only logged, and the UIManager lookup
-    /// is not used.
+    /// Posts json as the form field "jsonData"; a failure is only logged.
     /// </summary>
     IEnumerator UploadPNG(string json)
     {
-        UIManager sm = GetComponent<UIManager>();        
         WWWForm form = new WWWForm();
         form.AddField("jsonData", json);
         WWW w = new WWW("http://api.example/ML/api.php?funkcja=dodaj", form);      

@@ -84,8 +84,7 @@ public class Stat
     {
         int mins = (int)(timer / 60f);
         int secs = (int)(timer % 60f);
-        string gameTimer = string.Format("{00:00}:{1:00}", mins, secs);
-        return gameTimer;
+        return string.Format("{00:00}:{1:00}", mins, secs);
     }
     
 }
@@ -235,8 +234,7 @@ public class WorldStat
     {
         int mins = (int)(timer / 60f);
         int secs = (int)(timer % 60f);
-        string gameTimer = string.Format("{00:00}:{1:00}", mins, secs);
-        return gameTimer;
+        return string.Format("{00:00}:{1:00}", mins, secs);
     }
 }
 
@@ -390,8 +388,7 @@ public class LevelsStats : MonoBehaviour
     {
         int mins = (int)(timer / 60f);
         int secs = (int)(timer % 60f);
-        string gameTimer = string.Format("{00:00}:{1:00}", mins, secs);
-        return gameTimer;
+        return string.Format("{00:00}:{1:00}", mins, secs);
     }
     
 }
