@@ -237,9 +237,9 @@ public class CameraController : MonoBehaviour
     /// The unclamped value is kept in FOV and only the applied camera value is clamped, so FOV can
     /// sit outside the range.
     /// </summary>
-    public void SetFOV(float a)
+    public void SetFOV(float fov)
     {
-        FOV = a;       
+        FOV = fov;       
         cam.fieldOfView = Mathf.Clamp(FOV, minFOV, maxFOV);
         
     }

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class LevelButton : MonoBehaviour
 {
-    public delegate void LevelButtonClickHandler(object sender, ButtonInfo a);
+    public delegate void LevelButtonClickHandler(object sender, ButtonInfo bi);
     public static event LevelButtonClickHandler OnLevelButtonClick;
     public static event LevelButtonClickHandler OnUnlockedLevelClick;
 

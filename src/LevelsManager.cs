@@ -13,7 +13,7 @@ using UnityEngine.UI.Extensions;
 public class LevelsManager : MonoBehaviour 
 {
     public Transform ButtonsContainer;
-    LevelButton[] bit;
+    LevelButton[] levelButtons;
 
     public ScrollSnap scrollSnap;
     public Text coinsText;
@@ -79,7 +79,7 @@ public class LevelsManager : MonoBehaviour
         selectedWorld = world;
         // Buttons are matched to levels by position, so the container needs at least as many
         // LevelButtons as the world has levels.
-        bit = ButtonsContainer.GetComponentsInChildren<LevelButton>();
+        levelButtons = ButtonsContainer.GetComponentsInChildren<LevelButton>();
         Debug.Log(this + " World: " + world);
         LevelButton.ButtonInfo b = new LevelButton.ButtonInfo();
         Levels.Info li;
@@ -115,7 +115,7 @@ public class LevelsManager : MonoBehaviour
                 }
             }
                         
-            bit[i].Set(i + 1, li.LevelImage, b);
+            levelButtons[i].Set(i + 1, li.LevelImage, b);
         }
         SetPage(defPage);
     }
@@ -145,7 +145,7 @@ public class LevelsManager : MonoBehaviour
                 stats.Worlds[selectedWorld].Level[bi.Number - 1].Open();
                 stats.Save();
                 // Number is 1-based, so level 1 is index 0 in stats and in the button array.
-                bit[bi.Number-1].Open();
+                levelButtons[bi.Number-1].Open();
                 uanal.LevelBuy(selectedWorld, bi.Number - 1,bank.Cash);
                 currentClicked.interactable = false;
                 LevelButton_OnLevelButtonClick(sender, bi); //play

@@ -102,7 +102,7 @@ public class PlayGames : MonoBehaviour
     public string GetMyPlace(int level)
     {
         if (!PlayGamesPlatform.Instance.IsAuthenticated())
-            return string.Empty; ;
+            return string.Empty;
 
 
         UnityEngine.SocialPlatforms.IScore mscore = null;

@@ -106,8 +106,8 @@ public class Score : MonoBehaviour
 
     void ShowPoints(int value, Vector3 poz)
     {
-        GameObject pointText = Instantiate(pointTextPrefab, poz, pointTextPrefab.transform.rotation) as GameObject;
-        pointText.GetComponent<PointText>().GO(value, flashColor);
+        GameObject popup = Instantiate(pointTextPrefab, poz, pointTextPrefab.transform.rotation) as GameObject;
+        popup.GetComponent<PointText>().GO(value, flashColor);
     }
 
     IEnumerator Flash()         //  Coroutine, UI Flashes on score update

@@ -84,10 +84,10 @@ public class ShowOverPoints : MonoBehaviour {
         GetComponent<DialogMenu>().isInteractabe = true;
     }
 
-    IEnumerator UpdateCoins(int a)
+    IEnumerator UpdateCoins(int star)
     {
                 yield return new WaitForSeconds(0.5f);
-                Stars[a].GetComponent<Animator>().SetBool("Cash", true);
+                Stars[star].GetComponent<Animator>().SetBool("Cash", true);
                 audio.PlayOneShot(CoinAddSound);
     }
 
@@ -120,15 +120,15 @@ public class ShowOverPoints : MonoBehaviour {
 
     void ShowStars(int stars)    // Highlight the stars reached so far
     {
-        int q,w,e;
+        int shade1,shade2,shade3;
         // A star is lit (255) when stars reaches its index; -1 dims all three, and the third
         // lights only at exactly 2.
-        if (stars < 0) q = 50; else q = 255;
-        if (stars < 1) w = 50; else w = 255;
-        if (stars != 2) e = 50; else e = 255;
-        Stars[0].GetComponent<Image>().color = new Color32((byte)q, (byte)q, (byte)q, (byte)q);
-        Stars[1].GetComponent<Image>().color = new Color32((byte)w, (byte)w, (byte)w, (byte)w);
-        Stars[2].GetComponent<Image>().color = new Color32((byte)e, (byte)e, (byte)e, (byte)e);     
+        if (stars < 0) shade1 = 50; else shade1 = 255;
+        if (stars < 1) shade2 = 50; else shade2 = 255;
+        if (stars != 2) shade3 = 50; else shade3 = 255;
+        Stars[0].GetComponent<Image>().color = new Color32((byte)shade1, (byte)shade1, (byte)shade1, (byte)shade1);
+        Stars[1].GetComponent<Image>().color = new Color32((byte)shade2, (byte)shade2, (byte)shade2, (byte)shade2);
+        Stars[2].GetComponent<Image>().color = new Color32((byte)shade3, (byte)shade3, (byte)shade3, (byte)shade3);     
         // Particles burst only for a real star index, not for the -1 reset.
         if (stars >-1) Instantiate(particlesPrefab, Stars[stars].transform.position, Quaternion.identity);
         

@@ -217,16 +217,16 @@ public class UIManager : MonoBehaviour {
         JoyCanvas.alpha = yn ? 1 : 0;
     }
 
-    public void SetMusicVol(float aa) {
+    public void SetMusicVol(float volume) {
         // The value goes straight to the mixer's exposed parameter, so it is in the mixer's units
         // and is saved as is.
-        Mixer.SetFloat("MusicVol", aa);
-        Settings.instance.MusicVOL = aa;
+        Mixer.SetFloat("MusicVol", volume);
+        Settings.instance.MusicVOL = volume;
     }
 
-    public void SetSFXVol(float aa) {
-        Mixer.SetFloat("SFXVol", aa);
-        Settings.instance.SoundVOL = aa;
+    public void SetSFXVol(float volume) {
+        Mixer.SetFloat("SFXVol", volume);
+        Settings.instance.SoundVOL = volume;
     }
 
     public void LoadMain() {
