@@ -712,11 +712,11 @@ public class GameManager : MonoBehaviour
     }
 
 
-    void FifthSenseF()
+    void FifthSenseF(object bricks)
     {
 
         FifthSense.Clear();
-        new FifthSense(board.lBrick, true);
+        new FifthSense((List<Brick>)bricks, true);
     }
     /// <summary>
     /// Show Fail and Win predictions when FailSense is enabled
@@ -778,12 +778,13 @@ public class GameManager : MonoBehaviour
             {
 
                 // A new background thread is started after every move update while the board still
-                // has moves; it clears FifthSense and rebuilds it from the current brick list. The
-                // previous one is waited for first, so two never share FifthSense's counters.
+                // has moves; it clears FifthSense and rebuilds it from a copy of the brick list made
+                // here on the main thread, which goes on changing lBrick. The previous one is waited
+                // for first, so two never share FifthSense's counters.
                 if (thFF != null)
                     thFF.Join();
                 thFF = new Thread(FifthSenseF);
-                thFF.Start();
+                thFF.Start(new List<Brick>(board.lBrick));
             }
         }
     }
